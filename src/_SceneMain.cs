@@ -213,7 +213,14 @@ public partial class _SceneMain : MonoBehaviour
                 event_touch++;
                 if (event_touch == 5)
                 {
-                    CallBackEventIPhone();
+                    if (CGame.bLoginGoogle)
+                    {
+                        CGame.kCloudSave.LoadToCloud_Event(CallBackEventChecker);
+                    }
+                    else
+                    {
+                        CallBackEventIPhone();
+                    }
                 }
             }
             else

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScrollItem : MonoBehaviour
+{
+    public int ItemData;
+}
