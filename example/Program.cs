@@ -8,8 +8,9 @@ using UnityEngine;
 
 public static class Scene
 {
-    // Objects that the scene holds hidden until the scripts show them.
-    static readonly string[] kHiddenNames = { "popup", "btn_gift", "fade_black", "Book", "Cat_", "Attr_", "count_cat_follow_", "Feel_" };
+    // Objects that the scene holds hidden until the scripts show them: these names, and the names
+    // that begin with those ending in '_'.
+    static readonly string[] kHiddenNames = { "popup_", "m_popup_", "btn_gift", "fade_black", "kHelpBook", "kComicBook", "Cat_", "Attr_", "count_cat_follow_", "Feel_" };
 
     public static _SceneMain kScene;
 
@@ -102,7 +103,7 @@ public static class Scene
     {
         GameObject kChild = new GameObject(sName);
         kChild.transform.parent = kParent.transform;
-        kChild.SetActive(Array.Find(kHiddenNames, s => sName.Contains(s)) == null);
+        kChild.SetActive(Array.Find(kHiddenNames, s => s.EndsWith("_") ? sName.StartsWith(s) : sName == s) == null);
         return kChild;
     }
 

@@ -50,4 +50,15 @@ public abstract class SceneTest : IDisposable
     protected static string Popup { get { return CGameManager.Instance.text_system.text; } }
 
     protected static string GetText(int iID) { return CGameManager.Instance.GetText(iID); }
+
+    // Scouts cats 1, 2 and 3 (grades 1, 2, 3) as uids 1, 2, 3, and gives them the levels and likes asked.
+    protected static void ScoutCats(int[] kLevels, int[] kLikes)
+    {
+        for (int i = 0; i < 3; ++i)
+        {
+            Run("send _SceneMain Invoke_btn_new_0" + (i + 1), "send _SceneMain Invoke_btn_yesno_yes", "wait 0.1");
+            kDef.FindCatSlot(i + 1).iLevel = kLevels[i];
+            kDef.FindCatSlot(i + 1).iLike = kLikes[i];
+        }
+    }
 }
