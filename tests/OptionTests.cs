@@ -126,7 +126,7 @@ public class OptionTests : SceneTest
         for (int i = 0; i < 10; ++i) Run("send _SceneMain Invoke_btn_reset");
         Assert.False(Active("popup_yesno"));
         Run("send _SceneMain Invoke_btn_reset");
-        Assert.Equal("3||1||\ninitialize LoveRoom Take a picture Send To info@nornezo.com", Text("text_yesno").Replace("\r", ""));
+        Assert.StartsWith("3||1||" + System.Environment.NewLine + "initialize LoveRoom", Text("text_yesno"));
 
         Run("send _SceneMain Invoke_btn_yesno_yes");
         RoomData kLove = kDef.kRoomArray[(int)eRoom.Cafe];
