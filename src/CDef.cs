@@ -132,7 +132,7 @@ public class CDef
     }
 
     // Writes the data as text lines "name=value": the numbers, the used coupons, then a line a cat
-    // (uid,cat id,level,like,status,same buff) and a line a room (type,room id,goods,max,18 seats).
+    // (uid,cat id,level,like,status,same buff) and a line a room (type,room id,goods,max,its seats).
     public void SaveDatabase()
     {
         StringBuilder kBuilder = new StringBuilder();
@@ -206,9 +206,9 @@ public class CDef
                 kRoom.iAccumulatedGoods = kValue[2];
                 kRoom.iAccumulated_Max = kValue[3];
 
-                for (int i = 0; i < kRoom.iUserCatID.Length; ++i)
+                for (int i = 4; i < kValue.Length; ++i)
                 {
-                    kRoom.iUserCatID[i] = (int)kValue[4 + i];
+                    kRoom.iUserCatID[i - 4] = (int)kValue[i];
                 }
 
                 kRoom.iCurrentCatCnt = kRoom.iUserCatID.Length - Array.FindAll(kRoom.iUserCatID, i => i == 0).Length;
