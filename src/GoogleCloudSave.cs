@@ -15,6 +15,9 @@ public class GoogleCloudSave : MonoBehaviour
     private static byte[] eventByte;
     private static int eventCheck;
 
+    // Play is counted from these marks to the next save of each slot.
+    private static float fLastSaveTime, fLastEventSaveTime;
+
 	void Awake () 
 	{
         Debug.Log("ENABLE");
@@ -163,7 +166,8 @@ public class GoogleCloudSave : MonoBehaviour
             // The open callback receives only a status and metadata, so the bytes to write are
             // staged in the static eventByte beforehand. The slot gets whichever value
             // SaveToCloud_Event_Start or SaveToCloud_Event set last, "0" or "100".
-            SaveGame(game, eventByte, DateTime.Now.TimeOfDay);
+            SaveGame(game, eventByte, game.TotalTimePlayed + TimeSpan.FromSeconds(Time.realtimeSinceStartup - fLastEventSaveTime));
+            fLastEventSaveTime = Time.realtimeSinceStartup;
             Debug.Log("CLOUD_EVENT");
         }
         else
@@ -244,7 +248,8 @@ public class GoogleCloudSave : MonoBehaviour
     {
         if (status == SavedGameRequestStatus.Success) 
         {
-            SaveGame(game, CGameManager.Instance.kDef.kCloudSaveData, DateTime.Now.TimeOfDay);
+            SaveGame(game, CGameManager.Instance.kDef.kCloudSaveData, game.TotalTimePlayed + TimeSpan.FromSeconds(Time.realtimeSinceStartup - fLastSaveTime));
+            fLastSaveTime = Time.realtimeSinceStartup;
             Debug.Log("CLOUD_SAVE_SUCCESS");
         } 
         else 
@@ -255,8 +260,8 @@ public class GoogleCloudSave : MonoBehaviour
     }
 
     /// <summary>
-    /// The played time stored is the local time of day, not accumulated play. A save at 21:15
-    /// records 21 h 15 min, and UseLongestPlaytime prefers the copy with the larger value.
+    /// The played time stored is the slot's played time with the play since its last save added,
+    /// and UseLongestPlaytime prefers the copy with the larger value.
     /// </summary>
     static void SaveGame(ISavedGameMetadata game, byte[] savedData, TimeSpan totalPlaytime) 
     {

@@ -206,17 +206,17 @@ public partial class _SceneMain : MonoBehaviour {
         // 2마리가 있으면...
         iCalc = _Floor * 2 - 2;
 		
-		if(iCalc == 0)
+		if(iCalc % 12 == 0)
         {
   			kCat_01 = Cat_01;
 			kCat_02 = Cat_02;
 		}
-        if (iCalc == 2)
+        if (iCalc % 12 == 2)
         {
   			kCat_01 = Cat_03;
 			kCat_02 = Cat_04;
 		}
-        if (iCalc == 4)
+        if (iCalc % 12 == 4)
         {
   			kCat_01 =  Cat_05;
 			kCat_02 =  Cat_06;

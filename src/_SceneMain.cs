@@ -49,7 +49,7 @@ public partial class _SceneMain : MonoBehaviour
             return;
         }
 
-        if (kDef.GetCatCount() >= kDef.GetCatMaxCount())
+        if (CGame.kTable.GetTableInfo_coupon(iCoupon_Index).iCouponType == 2 && kDef.GetCatCount() >= kDef.GetCatMaxCount())
         {
             CGame.DisplaySystemPop(CGameManager.Instance.GetText(110006));
             return;
@@ -326,7 +326,7 @@ public partial class _SceneMain : MonoBehaviour
 
         for (int i = 0; i < kDef.kRoomArray[(int)eRoom.Cafe].iUserCatID.Length; ++i)
         {
-            if (kDef.kRoomArray[(int)eRoom.Cafe].iUserCatID[i] == 0)
+            if (kDef.kRoomArray[(int)eRoom.Cafe].iUserCatID[i] == 0 || kDef.FindCatSlot(kDef.kRoomArray[(int)eRoom.Cafe].iUserCatID[i]) == null)
             {
                 continue;
             }

@@ -1,6 +1,7 @@
 // Stand-in for Google Play Games (sign-in and saved games). Sign-in always succeeds unless a test
 // sets PlayGamesPlatform.bRefuseSignIn. Saved games are files, one for each slot name, in the
-// folder that the environment variable CLOUD_DIR names (cloud/ in the working folder by default).
+// folder that the environment variable CLOUD_DIR names (cloud/ in the working folder by default),
+// with the slot's played time in a file of the same name ending in .time.
 using System;
 using System.IO;
 using UnityEngine;
@@ -43,6 +44,7 @@ namespace GooglePlayGames
         class Metadata : ISavedGameMetadata
         {
             public string Filename { get; set; }
+            public TimeSpan TotalTimePlayed { get; set; }
         }
 
         static string SlotPath(ISavedGameMetadata game)
@@ -53,7 +55,10 @@ namespace GooglePlayGames
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy,
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
-            callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
+            Metadata kGame = new Metadata { Filename = filename };
+            string sTime = SlotPath(kGame) + ".time";
+            kGame.TotalTimePlayed = File.Exists(sTime) ? TimeSpan.Parse(File.ReadAllText(sTime)) : TimeSpan.Zero;
+            callback(SavedGameRequestStatus.Success, kGame);
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -68,6 +73,10 @@ namespace GooglePlayGames
             string sPath = SlotPath(metadata);
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(sPath)));
             File.WriteAllBytes(sPath, updatedBinaryData);
+            if (updateForMetadata.UpdatedPlayedTime.HasValue)
+            {
+                File.WriteAllText(sPath + ".time", updateForMetadata.UpdatedPlayedTime.Value.ToString());
+            }
             callback(SavedGameRequestStatus.Success, metadata);
         }
     }
@@ -108,6 +117,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public interface ISavedGameMetadata
     {
         string Filename { get; }
+
+        TimeSpan TotalTimePlayed { get; }
     }
 
     public interface ISavedGameClient

@@ -313,6 +313,12 @@ namespace UnityEngine
         public static LocalUser localUser = new LocalUser();
     }
 
+    public static class Time
+    {
+        /// <summary>Seconds of frames run since the process began; EngineLoop.Reset keeps it.</summary>
+        public static float realtimeSinceStartup;
+    }
+
     /// <summary>
     /// The frame loop that Unity would run: each frame calls Start once on every new behaviour of an
     /// active object, then Update, then the Invokes and coroutines that are due.
@@ -358,6 +364,7 @@ namespace UnityEngine
         public static void Frame()
         {
             time += fFrameSeconds;
+            Time.realtimeSinceStartup += fFrameSeconds;
             List<Component> kBehaviours = new List<Component>();
             foreach (GameObject kGo in GameObject.kAll.ToArray())
             {

@@ -79,4 +79,17 @@ public class CloudTests : SceneTest
         TouchEvent();
         Assert.Equal(100, kDef.iUserGem);
     }
+
+    // A conflict keeps the copy with the longest played time, so each save, from any device, adds its play.
+    [Fact]
+    public void PlayedTimeAddsUpAcrossDevices()
+    {
+        Run("send CGameManager SaveToCloud");
+        double fFirst = System.TimeSpan.Parse(Slot("data_neko.time")).TotalSeconds;
+        Run("wait 60", "send CGameManager SaveToCloud");
+        PlayerPrefs.DeleteAll();
+        Scene.Build();
+        Run("wait 60", "send CGameManager SaveToCloud");
+        Assert.InRange(System.TimeSpan.Parse(Slot("data_neko.time")).TotalSeconds - fFirst, 120, 121);
+    }
 }

@@ -83,7 +83,7 @@ public class OptionTests : SceneTest
         Assert.False(Active("popup_option"));
 
         kDef.iCatMaxCount = 1;
-        Run("type text_code_option NEKOGEM", "send _SceneMain Invoke_btn_code_option");
+        Run("type text_code_option NEKOCAT", "send _SceneMain Invoke_btn_code_option");
         Assert.Equal(GetText(110006), Popup);
     }
 
@@ -134,5 +134,9 @@ public class OptionTests : SceneTest
         Assert.All(kLove.iUserCatID, i => Assert.Equal(0, i));
         Assert.All(kDef.kCatArray, kCat => Assert.Equal(0, kCat.iCatStatus));
         Assert.Contains("room=3,401,0,1000,0,0", PlayerPrefs.GetString("SaveData"));
+
+        kLove.iUserCatID[0] = 99;
+        for (int i = 0; i < 11; ++i) Run("send _SceneMain Invoke_btn_reset");
+        Assert.StartsWith(System.Environment.NewLine + "initialize LoveRoom", Text("text_yesno"));
     }
 }
