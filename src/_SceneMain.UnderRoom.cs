@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
+// The temple's underground floors: their expansion, cats and storage bar; and the cat list's sort units.
 public partial class _SceneMain : MonoBehaviour {
 	
 	public delegate void TapjoyCallbackFunction();
