@@ -142,7 +142,7 @@ public partial class _SceneMain : MonoBehaviour
     RoomData FishRoom { get { return kDef.kRoomArray[(int)eRoom.Fish]; } }
     RoomData TempleRoom { get { return kDef.kRoomArray[(int)eRoom.Temple]; } }
     RoomData DinnerRoom { get { return kDef.kRoomArray[(int)eRoom.Dinner]; } }
-    RoomData EstinateRoom { get { return kDef.kRoomArray[(int)eRoom.Cafe]; } }
+    RoomData LoveRoom { get { return kDef.kRoomArray[(int)eRoom.Cafe]; } }
 
     // Two seats a floor
     int Floor_Max { get { return CGame.kTable.GetTableInfo_room(TempleRoom.iRoomID).iEntryCapacity / 2; } }

@@ -231,7 +231,7 @@ public partial class _SceneMain : MonoBehaviour
 
     float CalcLoveBarValue()
     {
-        return (float)EstinateRoom.iAccumulatedGoods / (float)EstinateRoom.iAccumulated_Max;
+        return (float)LoveRoom.iAccumulatedGoods / (float)LoveRoom.iAccumulated_Max;
     }
 
     // One face a cat in grid_face, in the order of the sort; faces past the cat count are hidden.

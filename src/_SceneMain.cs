@@ -1011,9 +1011,9 @@ public partial class _SceneMain : MonoBehaviour
         TableInfo_room kTable_fish = CGame.kTable.GetTableInfo_room(FishRoom.iRoomID);
         TableInfo_room kTable_temple = CGame.kTable.GetTableInfo_room(TempleRoom.iRoomID);
         TableInfo_room kTable_cafe = CGame.kTable.GetTableInfo_room(DinnerRoom.iRoomID);
-        TableInfo_room kTable_love = CGame.kTable.GetTableInfo_room(EstinateRoom.iRoomID);
+        TableInfo_room kTable_love = CGame.kTable.GetTableInfo_room(LoveRoom.iRoomID);
 
-        text_promote_count.text = EstinateRoom.iCurrentCatCnt + "/" + kTable_love.iEntryCapacity;
+        text_promote_count.text = LoveRoom.iCurrentCatCnt + "/" + kTable_love.iEntryCapacity;
         text_produce_count.text = FishRoom.iCurrentCatCnt + "/" + kTable_fish.iEntryCapacity;
         text_explorer_count.text = TempleRoom.iCurrentCatCnt + "/" + kTable_temple.iEntryCapacity;
         text_enhance_count.text = DinnerRoom.iCurrentCatCnt + "/" + kTable_cafe.iEntryCapacity;
