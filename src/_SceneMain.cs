@@ -428,15 +428,15 @@ public partial class _SceneMain : MonoBehaviour
             UILabel text_cost = kBtn.transform.FindChild("text_cost").GetComponent<UILabel>();
             UILabel text_count = kTr.FindChild("text_count").GetComponent<UILabel>();
 
-            if (kDef.iLanguage == 1)
+            if (kDef.iLanguage == (int)eLanguage.Korean)
             {
                 text_cost.text = kTable.fProductPrice.ToString() + kTable.sCurrency;
             }
-            else if (kDef.iLanguage == 2)
+            else if (kDef.iLanguage == (int)eLanguage.English)
             {
                 text_cost.text = kTable.sCurrency + kTable.fProductPrice.ToString();
             }
-            else if (kDef.iLanguage == 3)
+            else if (kDef.iLanguage == (int)eLanguage.Japanese)
             {
                 text_cost.text = kTable.fProductPrice.ToString() + kTable.sCurrency;
             }
@@ -961,15 +961,15 @@ public partial class _SceneMain : MonoBehaviour
         }
         else if (_Room == FishRoom)
         {
-            kArrayList = GetAllWaitCatArray(4, 0);
+            kArrayList = GetAllWaitCatArray((int)eSortType.Level, (int)eSortTurn.UP);
         }
         else if (_Room == TempleRoom)
         {
-            kArrayList = GetAllWaitCatArray(5, 0);
+            kArrayList = GetAllWaitCatArray((int)eSortType.Like, (int)eSortTurn.UP);
         }
         else if (_Room == DinnerRoom)
         {
-            kArrayList = GetAllWaitCatArray(6, 0);
+            kArrayList = GetAllWaitCatArray((int)eSortType.Grade, (int)eSortTurn.UP);
         }
 
         return kArrayList;
@@ -1059,9 +1059,9 @@ public partial class _SceneMain : MonoBehaviour
 
         CatActiveFalse();
 
-        if (GetCurrentView() == 2)
+        if (GetCurrentView() == (int)eSceneType.Produce)
         {
-            SetCurrentView(5);
+            SetCurrentView((int)eSceneType.Promote);
         }
         else
         {
