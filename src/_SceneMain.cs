@@ -32,8 +32,6 @@ public partial class _SceneMain : MonoBehaviour
         {
             btn_sound_option.spriteName = "img_icon_full";
         }
-
-        return;
     }
 
     void Invoke_btn_code_option(GameObject kGo)
@@ -635,8 +633,6 @@ public partial class _SceneMain : MonoBehaviour
 
     void Callback_Level_AD()
     {
-        TableInfo_adgem kTableADGem = CGame.kTable.GetTableInfo_adgem(iADEvent_Index);
-
         kDef.iUserGem = kDef.iUserGem + 10;
 
         CGame.DisplaySystemPop(CGameManager.Instance.GetText(92006));
